@@ -540,8 +540,8 @@ namespace Agilent.MassSpectrometry.DataAnalysis
 
     /// <summary>
     /// Adds a per-file session to the base writer: it opens the folder, holds scans until their
-    /// delayed calibration arrives, tracks time segments by ID and writes periodic actuals to their
-    /// own binary file.
+    /// delayed calibration arrives, tracks time segments by ID and closes the periodic actuals file
+    /// that the base writer writes.
     /// </summary>
     internal class PicardDataWriterWrapper : BaseDataWriter
     {
@@ -591,11 +591,6 @@ namespace Agilent.MassSpectrometry.DataAnalysis
         /// whose own coefficients never came.
         /// </summary>
         private Double[] m_PrevIRMCoeffArray;
-
-        /// <summary>
-        /// Opened by the first periodic actuals write and kept open until CloseWrapper.
-        /// </summary>
-        ArcherBinaryWriter m_PeriodicActualBinaryWriter;
 
         /// <summary>
         /// Path of the contents file that AcquireLock opens as its lock target.
@@ -1005,103 +1000,6 @@ namespace Agilent.MassSpectrometry.DataAnalysis
             this.m_ScanActualIDList.CopyTo(lScanActualIDs);
         }
         
-
-        /// <summary>
-        /// Appends the first numberOfValuesToWrite records, each as ID, time and an 8-byte value;
-        /// an empty array or a count of zero or less returns without creating the file.
-        /// </summary>
-        public void WritePeriodicActuals(MSActualInfo1[] actualsInfo, int numberOfValuesToWrite)
-        {
-            if (actualsInfo.Length <= 0)
-            {
-                return;
-            }
-            if (numberOfValuesToWrite <= 0)
-            {
-                return;
-            }
-            if (this.m_PeriodicActualBinaryWriter == null)
-            {
-                String filePath = this.m_AcqDataPath + SharedMSStrings.MSPeriodicActuals_FileName;
-                // FileMode.Create truncates any periodic actuals file already there, so only the
-                // first call per file creates it, and later calls append through the open writer.
-                FileStream fileStream = new FileStream(filePath, FileMode.Create);
-                this.m_PeriodicActualBinaryWriter = new ArcherBinaryWriter(ref fileStream, FileType.PicardMS_PeriodicActualBinaryFile, 1);
-            }
-            for (int ictr = 0; ictr < numberOfValuesToWrite; ictr++)
-            {
-                //validate my goodies are good
-                actualsInfo[ictr].Validate();
-
-                //DOnt write actuals with unknown ids
-                Int32 actualID = actualsInfo[ictr].ActualId;
-                // Only IDs from the periodic list filled by WriteActualDefinitions are accepted; a
-                // failure stops the batch after earlier records were already passed to the writer.
-                if (!this.m_PeriodicActualIDList.Contains(actualID))
-                {
-                    throw new ArgumentOutOfRangeException("Actual id is not defined");
-                }
-
-                //write actual id
-                this.m_PeriodicActualBinaryWriter.Write(actualID);
-
-                //Write time
-                this.m_PeriodicActualBinaryWriter.Write(actualsInfo[ictr].Time);
-
-                //write actual by converting into a byte array of 8. so it can be read out correctly 
-                //by other which dont have idea of the type of the actual (such as a marshaller in POCE)
-                Byte[] temp = new byte[8];
-                Object value = actualsInfo[ictr].Value;
-                Type type = value.GetType();
-                Byte[] convertToBytes = null;
-
-                // Chooses by type name; any other type, such as Decimal or Byte, throws
-                // NotSupportedException.
-                switch (type.Name)
-                {
-                    case "Int16":
-                        Int16 retint16 = (Int16)(value);
-                        convertToBytes = BitConverter.GetBytes(retint16);                        
-                        break;
-                    case "Int32":
-                        Int32 retint32 = (Int32)(value);
-                        convertToBytes = BitConverter.GetBytes(retint32);
-                        break;
-                    case "Int64":
-                        Int64 retint64 = (Int64)(value);
-                        convertToBytes = BitConverter.GetBytes(retint64);
-                        break;
-                    case "Single":
-                        Single retSingle = (Single)(value);
-                        convertToBytes = BitConverter.GetBytes(retSingle);
-                        break;
-                    case "Double":
-                        Double retDouble = (Double)(value);
-                        convertToBytes = BitConverter.GetBytes(retDouble);
-                        break;
-                    case "Char":
-                        Char retChar = (Char)(value);
-                        convertToBytes = BitConverter.GetBytes(retChar);
-                        break;
-                    case "Boolean":
-                        Boolean retBoolean = (Boolean)(value);
-                        convertToBytes = BitConverter.GetBytes(retBoolean);
-                        break;
-                    default:
-                        throw new NotSupportedException(type.ToString());
-                }
-
-                // Shorter values sit at the start and the rest stays zero: an Int32 fills 4 bytes
-                // and leaves 4 zero, a Char fills 2 and a Boolean 1; BitConverter uses the
-                // machine's byte order.
-                Array.Copy(convertToBytes, temp, convertToBytes.Length);                
-                this.m_PeriodicActualBinaryWriter.Write(temp);                
-
-            }
-
-            // Flushed once per batch, not per record.
-            this.m_PeriodicActualBinaryWriter.Flush();
-        }
 
         #endregion
 
