@@ -398,14 +398,9 @@ namespace Agilent.MassSpectrometry.DataAnalysis
             {
                 return;
             }
-            if (this.m_PeriodicActualBinaryWriter == null)
-            {
-                String filePath = this.m_AcqDataPath + SharedMSStrings.MSPeriodicActuals_FileName;
-                // FileMode.Create truncates any periodic actuals file already there, so only the
-                // first call per file creates it, and later calls append through the open writer.
-                FileStream fileStream = new FileStream(filePath, FileMode.Create);
-                this.m_PeriodicActualBinaryWriter = new ArcherBinaryWriter(ref fileStream, FileType.PicardMS_PeriodicActualBinaryFile, 1);
-            }
+            // Only the first call per file creates it, and later calls append through the open
+            // writer.
+            OpenBinaryFile(ref m_PeriodicActualBinaryWriter, SharedMSStrings.MSPeriodicActuals_FileName, FileType.PicardMS_PeriodicActualBinaryFile);
             for (int ictr = 0; ictr < numberOfValuesToWrite; ictr++)
             {
                 //validate my goodies are good
