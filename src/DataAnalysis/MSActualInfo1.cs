@@ -1,8 +1,8 @@
 /*
  * Holds one periodic actual reading (its id, timestamp and value) for passing through COM to a
- * data writer. The setters check their input on assignment, and Validate checks the value again
- * for code in the same assembly. The extra check is needed because a newly made holder has no
- * value until one is assigned.
+ * data writer. The setters check their input on assignment, and Validate checks the id and value
+ * again for code in the same assembly. The extra check is needed because a newly made holder has
+ * no id or value until they are assigned.
  */
 using System;
 using System.Runtime.InteropServices;
@@ -20,10 +20,10 @@ namespace Agilent.MassSpectrometry.DataAnalysis
         private double m_Time;
         private object m_Value;
         /// <summary>
-        /// Starts at 1, so a new holder already satisfies the positive-id rule even if ActualId is
-        /// never assigned.
+        /// Starts at 0, so a holder whose ActualId is never assigned fails the positive-id rule
+        /// in Validate.
         /// </summary>
-        private int m_ActualId = 1;
+        private int m_ActualId;
 
         /// <summary>
         /// Create an actuals data holder object.
@@ -90,11 +90,15 @@ namespace Agilent.MassSpectrometry.DataAnalysis
         }
 
         /// <summary>
-        /// Throws the same exception as the Value setter, catching the one case the setter cannot:
-        /// a holder whose Value was never assigned.
+        /// Throws the same exceptions as the setters, catching the cases they cannot: a holder
+        /// whose ActualId or Value was never assigned.
         /// </summary>
         internal void Validate()
         {
+            if (m_ActualId <= 0)
+            {
+                throw new ArgumentOutOfRangeException("Actuals ID");
+            }
             if (m_Value == null)
             {
                 throw new ArgumentNullException("Actual value");

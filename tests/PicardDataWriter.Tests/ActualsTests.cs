@@ -67,6 +67,7 @@ namespace DataWriterTests
             string acqData = OpenWithDefinitions(out periodicIDs, out scanIDs);
             Assert.Throws<ArgumentOutOfRangeException>(() => Base.WritePeriodicActuals(new[] { Actual(3, 0, 1) }));
             Assert.Throws<ArgumentNullException>(() => Base.WritePeriodicActuals(new[] { new MSActualInfo { ActualId = 1 } }));
+            Assert.Throws<ArgumentOutOfRangeException>(() => Picard.WritePeriodicActuals(new MSActualInfo1[] { new MSActualInfo1 { Value = 2.5 } }, 1));
             Assert.Throws<NotSupportedException>(() => Base.WritePeriodicActuals(new[] { Actual(1, 0, 1.5m) }));
             Base.WritePeriodicActuals(new[] { Actual(2, 0.5, 7.5) });
             Picard.CloseDataFile();
