@@ -449,32 +449,25 @@ namespace Agilent.MassSpectrometry.DataAnalysis
             switch (type.Name)
             {
                 case "Int16":
-                    Int16 retint16 = (Int16)(value);
-                    convertToBytes = BitConverter.GetBytes(retint16);                        
+                    convertToBytes = BitConverter.GetBytes((Int16)value);
                     break;
                 case "Int32":
-                    Int32 retint32 = (Int32)(value);
-                    convertToBytes = BitConverter.GetBytes(retint32);
+                    convertToBytes = BitConverter.GetBytes((Int32)value);
                     break;
                 case "Int64":
-                    Int64 retint64 = (Int64)(value);
-                    convertToBytes = BitConverter.GetBytes(retint64);
+                    convertToBytes = BitConverter.GetBytes((Int64)value);
                     break;
                 case "Single":
-                    Single retSingle = (Single)(value);
-                    convertToBytes = BitConverter.GetBytes(retSingle);
+                    convertToBytes = BitConverter.GetBytes((Single)value);
                     break;
                 case "Double":
-                    Double retDouble = (Double)(value);
-                    convertToBytes = BitConverter.GetBytes(retDouble);
+                    convertToBytes = BitConverter.GetBytes((Double)value);
                     break;
                 case "Char":
-                    Char retChar = (Char)(value);
-                    convertToBytes = BitConverter.GetBytes(retChar);
+                    convertToBytes = BitConverter.GetBytes((Char)value);
                     break;
                 case "Boolean":
-                    Boolean retBoolean = (Boolean)(value);
-                    convertToBytes = BitConverter.GetBytes(retBoolean);
+                    convertToBytes = BitConverter.GetBytes((Boolean)value);
                     break;
                 default:
                     throw new NotSupportedException(type.ToString());
