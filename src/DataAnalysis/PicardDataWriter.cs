@@ -921,8 +921,7 @@ namespace Agilent.MassSpectrometry.DataAnalysis
                 // Snapshot of every stored segment, so each write replaces the segment file with
                 // the full current set.
                 Timesegment[] timeSegArray = new Timesegment[m_TimeSegmentList.Count];
-                Dictionary<Int32, Timesegment>.ValueCollection valueCollection = m_TimeSegmentList.Values;
-                valueCollection.CopyTo(timeSegArray, 0);
+                m_TimeSegmentList.Values.CopyTo(timeSegArray, 0);
                 try
                 {
                     AcquireLock();
@@ -966,8 +965,7 @@ namespace Agilent.MassSpectrometry.DataAnalysis
                 timeSego.NumberOfScans = numberOfScans;
                 timeSego.Endtime = endtime;
                 Timesegment[] timeSegArray = new Timesegment[m_TimeSegmentList.Count];
-                Dictionary<Int32, Timesegment>.ValueCollection valueCollection = m_TimeSegmentList.Values;
-                valueCollection.CopyTo(timeSegArray, 0);
+                m_TimeSegmentList.Values.CopyTo(timeSegArray, 0);
                 try
                 {
                     AcquireLock();
