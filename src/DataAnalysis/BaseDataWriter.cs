@@ -65,7 +65,7 @@ namespace Agilent.MassSpectrometry.DataAnalysis
         /// <summary>
         /// Opened by the first periodic actuals write and kept open until the data file is closed.
         /// </summary>
-        protected ArcherBinaryWriter m_PeriodicActualBinaryWriter;
+        private ArcherBinaryWriter m_PeriodicActualBinaryWriter;
 
         private List<DefaultCalibCoeff> m_DefaultCalibList = new List<DefaultCalibCoeff>();
 

@@ -540,8 +540,7 @@ namespace Agilent.MassSpectrometry.DataAnalysis
 
     /// <summary>
     /// Adds a per-file session to the base writer: it opens the folder, holds scans until their
-    /// delayed calibration arrives, tracks time segments by ID and closes the periodic actuals file
-    /// that the base writer writes.
+    /// delayed calibration arrives and tracks time segments by ID.
     /// </summary>
     internal class PicardDataWriterWrapper : BaseDataWriter
     {
@@ -614,9 +613,8 @@ namespace Agilent.MassSpectrometry.DataAnalysis
         #region Public Methods
 
         /// <summary>
-        /// Resets every per-file field, dropping any held scans without writing them, then closes
-        /// the periodic actuals file, releases the contents-file lock and lets the base writer
-        /// close.
+        /// Resets every per-file field, dropping any held scans without writing them, then releases
+        /// the contents-file lock and lets the base writer close its files.
         /// </summary>
         public void CloseWrapper()
         {
@@ -628,11 +626,6 @@ namespace Agilent.MassSpectrometry.DataAnalysis
             this.m_ScanCountPerPeriod = 0;
             this.m_TempIRMCoeffArray = null;
             this.m_PrevIRMCoeffArray = null;
-            if (this.m_PeriodicActualBinaryWriter != null)
-            {
-                this.m_PeriodicActualBinaryWriter.Close();
-                this.m_PeriodicActualBinaryWriter = null;
-            }
             ReleaseLock();
             this.m_ContentsFileName = null;
             base.Close();
